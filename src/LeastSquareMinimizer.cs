@@ -1,0 +1,110 @@
+using System;
+using System.Runtime.CompilerServices;
+
+namespace Alrinor.Scanning.Mathematics
+{
+	public class LeastSquareMinimizer
+	{
+		/// <summary>
+		/// Damped Gauss-Newton (Levenberg-Marquardt style) fit. beta_o is a column vector of
+		/// parameters and f returns the residuals as a row vector. The loop stops when the norm of
+		/// J^T r drops to tol or after maxit iterations, and rejected steps count too. Returns the
+		/// parameters, the iteration count, and the residual and Jacobian at the returned
+		/// parameters.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static Tuple<double[,], int, double[,], double[,]> LeastSquareNonLinear(Func<double[,], double[,]> f, double[,] beta_o, double tol, int maxit = 50)
+		{
+			// Calculates updates for LSQ. Partials are computed using SLN2vVQ2X numerically:
+			Func<double[,], double[,]> DV_Q2 = (a) => SLN2vVQ2X(a, f, 0.0000000001);
+
+			// Intial paramters for algorithm:
+			double lambda = 1;
+
+			double[,] v2_o = f(beta_o);
+			double[,] V_Q2 = DV_Q2(beta_o);
+			double[,] V_Q2_T = MatrixFunctions.Transpose(V_Q2);
+			double[,] normalMatrix = MatrixFunctions.Multiply(V_Q2_T, V_Q2);
+			double[,] rightSidePre = MatrixFunctions.Multiply(V_Q2_T, MatrixFunctions.Transpose(v2_o));
+
+			int k = 1;
+			int steptested = 2;
+			double[,] beta_new = MatrixFunctions.Duplicate(beta_o);
+			double[,] rightSide;
+
+			while ((MatrixFunctions.Norm(rightSidePre) > tol) && (k <= maxit))
+			{
+				k = k + 1;
+				// The damping term grows with lambda, shortening the step.
+				double[,] leftSide = MatrixFunctions.Add(normalMatrix, MatrixFunctions.Multiply(lambda, MatrixFunctions.Diagonal(MatrixFunctions.Diagonal(normalMatrix))));
+				var LUFaktors = LinearEquation.LUDecomposition(leftSide);
+				var L = LUFaktors.Item1;
+				var U = LUFaktors.Item2;
+				double[,] y = LinearEquation.LSolver(L, MatrixFunctions.Multiply(-1d, rightSidePre));
+
+				rightSide = LinearEquation.USolver(U, y);
+				double[,] beta_new_x = MatrixFunctions.Add(beta_new, rightSide);
+
+				// Ratio of the actual to the predicted drop of the squared residual norm. A zero
+				// denominator gives NaN or infinity, and the step is then rejected.
+				double dV = (Math.Pow(MatrixFunctions.Norm(v2_o), 2) - Math.Pow(MatrixFunctions.Norm(f(beta_new_x)), 2)) / MatrixFunctions.Multiply(MatrixFunctions.Transpose(rightSide), MatrixFunctions.Subtract(MatrixFunctions.Multiply(lambda, rightSide), rightSidePre))[0, 0];
+				if (!double.IsNaN(dV) && (dV > 0))
+				{
+					beta_new = beta_new_x;
+					V_Q2 = DV_Q2(beta_new);
+					v2_o = f(beta_new);
+					V_Q2_T = MatrixFunctions.Transpose(V_Q2);
+					normalMatrix = MatrixFunctions.Multiply(V_Q2_T, V_Q2);
+					rightSidePre = MatrixFunctions.Multiply(V_Q2_T, MatrixFunctions.Transpose(v2_o));
+					// Accepted step: a ratio of 1 divides lambda by 3, a ratio of 0.5 leaves it
+					// unchanged, and a ratio near 0 can double it.
+					lambda = lambda * Math.Max(1 / 3.0, 1 - Math.Pow(2 * dV - 1, 3));
+					steptested = 2;
+				}
+				else
+				{
+					// Rejected step: lambda grows by 2, 4, 8 and so on over consecutive
+					// rejections.
+					lambda = lambda * steptested;
+					steptested = 2 * steptested;
+				}
+				// Raising tol to at least the current gradient norm ends the loop at the next
+				// check. A step that is small relative to the parameters therefore also stops the
+				// fit.
+				if (MatrixFunctions.Norm(rightSide) < tol * MatrixFunctions.Norm(beta_new))
+				{
+					tol = tol + MatrixFunctions.Norm(rightSidePre);
+				}
+			}
+			int iterations = k - 1;
+			return new Tuple<double[,], int, double[,], double[,]>(beta_new, iterations, v2_o, V_Q2);
+		}
+
+		//	Method will calculate partial derivatives dV/dq2[1..n] for line three of [a,b]=SLN(..) with a=SLN(..) numerically
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static double[,] SLN2vVQ2X(double[,] a, Func<double[,], double[,]> fXa_Q2, double h)
+		{
+			// Central differences with step h: column j of V is (f(a+h e_j) - f(a-h e_j)) / 2h. V
+			// is m by n, and f runs 2n+1 times per call.
+			int n = MatrixFunctions.Size(a, 0);
+			int m = MatrixFunctions.Size(fXa_Q2(a), 1);
+			double[,] V = MatrixFunctions.Zeros(m, n);
+
+			for (int column = 0; column < n; column++)
+			{
+				double[,] dxplus = MatrixFunctions.Duplicate(a);
+				double[,] dxminus = MatrixFunctions.Duplicate(a);
+
+				dxplus[column, 0] = dxplus[column, 0] + h;
+				dxminus[column, 0] = dxminus[column, 0] - h;
+
+				double[,] fa_Q2plus = fXa_Q2(dxplus);
+				double[,] fa_Q2minus = fXa_Q2(dxminus);
+
+				V = MatrixFunctions.Insert(V, 0, column, MatrixFunctions.Transpose(MatrixFunctions.Multiply(1 / (2 * h), MatrixFunctions.Subtract(fa_Q2plus, fa_Q2minus))));
+			}
+
+			return V;
+		}
+	}
+}
