@@ -73,8 +73,8 @@ namespace Alrinor.Scanning.Mathematics {
 
             // Builds (y, -x, 0) per column, which is horizontal and perpendicular to the radial
             // direction. A nominal point on the Z axis makes this zero, and eu becomes NaN.
-            var vector = MatrixFunctions.Select(unitVectors, 1, 1);
-            vector = MatrixFunctions.Insert(vector, 1, 0, MatrixFunctions.ByElement(MatrixFunctions.Select(unitVectors, 0, 0), a => -a));
+            var vector = MatrixFunctions.Select(unitVectors, 1, 1, int.MinValue, int.MaxValue);
+            vector = MatrixFunctions.Insert(vector, 1, 0, MatrixFunctions.ByElement(MatrixFunctions.Select(unitVectors, 0, 0, int.MinValue, int.MaxValue), a => -a));
             vector = MatrixFunctions.Insert(vector, 2, 0, MatrixFunctions.Zeros(1, n));
 
             var eu = MatrixFunctions.DivideByElement(vector, MatrixFunctions.RepeatMatrix(MatrixFunctions.NormMultiVector(vector, 1), 3, 1));
@@ -97,7 +97,7 @@ namespace Alrinor.Scanning.Mathematics {
             var phi = MatrixFunctions.ByElement(ey, p_unit_scaled, (a, b) => Math.Atan2(a, b));
 
             var output_data_calc_polar = new Tuple<double[,], double[,]>(theta, phi);
-            var output_data_calc_orthogonal = new Tuple<double[,], double[,], double[,]>(ex, ev, unitVectors);
+            var output_data_calc_orthogonal = new Tuple<double[,], double[,], double[,]>(ex, ey, ez);
             return new Tuple<Tuple<double[,], double[,]>, Tuple<double[,], double[,], double[,]>>(output_data_calc_polar, output_data_calc_orthogonal);
         }
 

@@ -127,7 +127,7 @@ namespace Alrinor.Scanning.Mathematics
 			}
 
 			frontline = true;
-			return lineSpatialIndex * 2;
+			return (lineSpatialIndex - numberOfNonOverlappingFrontScanLines) * 2 + numberOfNonOverlappingFrontScanLines + numberOfNonOverlappingBackScanLines;
 		}
 	}
 }
