@@ -53,7 +53,11 @@ namespace Alrinor.Scanning.Mathematics.Tests
                 Assert.Equal(time, LinePosTransformEx.LineSpatialIndexToTimeIndexEx(index, front, back, overlappingFront, overlappingBack, overlapping, out bool frontlineBack));
                 Assert.Equal(frontline, frontlineBack);
             }
+        }
 
+        [Fact]
+        public void OverlappingLinesFollowSummaryExample()
+        {
             Assert.Equal(5, LinePosTransformEx.LineTimeIndexToSpatialIndexEx(7, 5, 2, 3, 2, out bool isFront, out _));
             Assert.True(isFront);
             Assert.Equal(0, LinePosTransformEx.LineTimeIndexToSpatialIndexEx(8, 5, 2, 3, 2, out isFront, out _));
