@@ -47,7 +47,7 @@ namespace Alrinor.Scanning.Mathematics
 
 				// Ratio of the actual to the predicted drop of the squared residual norm. A zero
 				// denominator gives NaN or infinity, and the step is then rejected.
-				double dV = (Math.Pow(MatrixFunctions.Norm(v2_o), 2) - Math.Pow(MatrixFunctions.Norm(f(beta_new_x)), 2)) / MatrixFunctions.Multiply(MatrixFunctions.Transpose(rightSide), MatrixFunctions.Subtract(MatrixFunctions.Multiply(lambda, rightSide), rightSidePre))[0, 0];
+				double dV = (Math.Pow(MatrixFunctions.Norm(v2_o), 2) - Math.Pow(MatrixFunctions.Norm(f(beta_new_x)), 2)) / MatrixFunctions.Multiply(MatrixFunctions.Transpose(rightSide), MatrixFunctions.Subtract(MatrixFunctions.Multiply(lambda, MatrixFunctions.Multiply(MatrixFunctions.Diagonal(MatrixFunctions.Diagonal(normalMatrix)), rightSide)), rightSidePre))[0, 0];
 				if (!double.IsNaN(dV) && (dV > 0))
 				{
 					beta_new = beta_new_x;

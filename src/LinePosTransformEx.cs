@@ -90,7 +90,7 @@ namespace Alrinor.Scanning.Mathematics
 			//[0...Y back  back   back] [Y+1..? back front]
 			//[0 1 ] [2 3] [4 5..T                  front]
 			//
-			if (lineSpatialIndex < numberOfNonOverlappingBackScanLines)          
+			if (lineSpatialIndex < (overlappingLine ? numberOfOverlappingBackScanLines : numberOfNonOverlappingBackScanLines))          
 			{
 				if (!overlappingLine)
 				{

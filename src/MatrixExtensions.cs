@@ -94,7 +94,7 @@ namespace Alrinor.Scanning.Mathematics
 		public static Matrix Insert(this Matrix matrix, Vector a, int startRow, int startColumn)
 		{
 			// Elements of a are written one after another from (startRow, startColumn).
-			// ColumnVector advances the column, otherwise the row advances. No bounds check is
+			// ColumnVector advances the row, otherwise the column advances. No bounds check is
 			// done here.
 			var result = new Matrix(matrix);
 			int nextRow = startRow;
@@ -106,11 +106,11 @@ namespace Alrinor.Scanning.Mathematics
 
 				if (a.ColumnVector)
 				{
-					nextColumn = nextColumn + 1;
+					nextRow = nextRow + 1;
 				}
 				else
 				{
-					nextRow = nextRow + 1;
+					nextColumn = nextColumn + 1;
 				}
 			}
 

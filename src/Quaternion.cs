@@ -157,7 +157,7 @@ namespace Alrinor.Scanning.Mathematics {
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected bool Equals(Quaternion other) {
-            return object.Equals(this.values, other.values);
+            return this.values.SequenceEqual(other.values);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -176,7 +176,7 @@ namespace Alrinor.Scanning.Mathematics {
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override int GetHashCode() {
-            return (this.values != null ? this.values.GetHashCode() : 0);
+            return (this.values != null ? HashCode.Combine(this.values[0], this.values[1], this.values[2], this.values[3]) : 0);
         }
     }
 }

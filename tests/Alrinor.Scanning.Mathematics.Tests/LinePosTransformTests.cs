@@ -44,6 +44,7 @@ namespace Alrinor.Scanning.Mathematics.Tests
         [InlineData(6, 3, 2, 2)]
         [InlineData(6, 3, 2, 0)]
         [InlineData(5, 2, 3, 2)]
+        [InlineData(5, 2, 3, 3)]
         public void OverlappingIndicesMapBothWays(int front, int back, int overlappingFront, int overlappingBack)
         {
             for (int time = 0; time < front + back + overlappingFront + overlappingBack; time++)

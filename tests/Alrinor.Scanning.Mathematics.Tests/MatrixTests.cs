@@ -31,7 +31,8 @@ namespace Alrinor.Scanning.Mathematics.Tests
             Assert.Equal("[[1,4][2,5][3,6]]", A.Transpose().ToString());
             Assert.Equal("[[1,4,9][16,25,36]]", A.ByElement(x => x * x).ToString());
             Assert.Equal("[[1,2][4,5][0,0]]", A.Resize(3, 2).ToString());
-            Assert.Equal("[[0,1,0][0,2,0][0,3,0]]", new Matrix(3, 3).Insert(Vector.FromValues(1.0, 2, 3), 1, 2).ToString());
+            Assert.Equal("[[0,1,0][0,2,0][0,3,0]]", new Matrix(3, 3).Insert(Vector.FromValues(1.0, 2, 3).Transpose(), 1, 2).ToString());
+            Assert.Equal("[[0,0,0][1,2,3][0,0,0]]", new Matrix(3, 3).Insert(Vector.FromValues(1.0, 2, 3), 2, 1).ToString());
             Assert.Equal(new[] { 1.0, 2, 3, 4, 5, 6 }, A.RowMajor().ToArray());
             Assert.Equal(new[] { 1.0, 4, 2, 5, 3, 6 }, A.ColumnMajor().ToArray());
             Assert.Equal(5.0, Matrix.Parse("[[1,2][3,4]]").Trace());

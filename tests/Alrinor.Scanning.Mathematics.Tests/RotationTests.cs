@@ -37,6 +37,8 @@ namespace Alrinor.Scanning.Mathematics.Tests
             var quaternion = Quaternion.FromRotationMatrix(rotation);
 
             Assert.Equal(1.0, quaternion.Norm(), 1e-12);
+            Assert.Equal(quaternion, new Quaternion(quaternion));
+            Assert.Equal(quaternion.GetHashCode(), new Quaternion(quaternion).GetHashCode());
             Check.Near((double[,])rotation, (double[,])Matrix.RotationMatrixFromQuaternion(quaternion));
         }
 

@@ -26,8 +26,10 @@ namespace Alrinor.Scanning.Mathematics.Tests
             Check.Near(MatrixFunctions.Eye(3), MatrixFunctions.Multiply(A, inverse), 1e-12);
         }
 
-        [Fact]
-        public void LeastSquareNonLinearRecoversExponentialModel()
+        [Theory]
+        [InlineData(1.0)]
+        [InlineData(0.001)]
+        public void LeastSquareNonLinearRecoversExponentialModel(double scale)
         {
             var x = Enumerable.Range(0, 8).Select(i => 0.5 * i).ToArray();
             var y = x.Select(v => 2.0 * Math.Exp(0.3 * v)).ToArray();
@@ -35,7 +37,7 @@ namespace Alrinor.Scanning.Mathematics.Tests
             {
                 var r = new double[1, x.Length];
                 for (int i = 0; i < x.Length; i++)
-                    r[0, i] = beta[0, 0] * Math.Exp(beta[1, 0] * x[i]) - y[i];
+                    r[0, i] = scale * (beta[0, 0] * Math.Exp(beta[1, 0] * x[i]) - y[i]);
                 return r;
             };
 
