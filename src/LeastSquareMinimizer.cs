@@ -15,24 +15,24 @@ namespace Alrinor.Scanning.Mathematics
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static Tuple<double[,], int, double[,], double[,]> LeastSquareNonLinear(Func<double[,], double[,]> f, double[,] beta_o, double tol, int maxit = 50)
 		{
-			// Calculates updates for LSQ. Partials are computed using SLN2vVQ2X numerically:
-			Func<double[,], double[,]> DV_Q2 = (a) => SLN2vVQ2X(a, f, 0.0000000001);
+			// Calculates updates for LSQ. Partials are computed numerically by NumericalJacobian:
+			Func<double[,], double[,]> computeJacobian = (a) => NumericalJacobian(a, f, 0.0000000001);
 
 			// Intial paramters for algorithm:
 			double lambda = 1;
 
-			double[,] v2_o = f(beta_o);
-			double[,] V_Q2 = DV_Q2(beta_o);
-			double[,] V_Q2_T = MatrixFunctions.Transpose(V_Q2);
-			double[,] normalMatrix = MatrixFunctions.Multiply(V_Q2_T, V_Q2);
-			double[,] rightSidePre = MatrixFunctions.Multiply(V_Q2_T, MatrixFunctions.Transpose(v2_o));
+			double[,] residuals = f(beta_o);
+			double[,] jacobian = computeJacobian(beta_o);
+			double[,] jacobianTransposed = MatrixFunctions.Transpose(jacobian);
+			double[,] normalMatrix = MatrixFunctions.Multiply(jacobianTransposed, jacobian);
+			double[,] gradient = MatrixFunctions.Multiply(jacobianTransposed, MatrixFunctions.Transpose(residuals));
 
 			int k = 1;
 			int steptested = 2;
 			double[,] beta_new = MatrixFunctions.Duplicate(beta_o);
-			double[,] rightSide;
+			double[,] step;
 
-			while ((MatrixFunctions.Norm(rightSidePre) > tol) && (k <= maxit))
+			while ((MatrixFunctions.Norm(gradient) > tol) && (k <= maxit))
 			{
 				k = k + 1;
 				// The damping term grows with lambda, shortening the step.
@@ -40,22 +40,22 @@ namespace Alrinor.Scanning.Mathematics
 				var LUFaktors = LinearEquation.LUDecomposition(leftSide);
 				var L = LUFaktors.Item1;
 				var U = LUFaktors.Item2;
-				double[,] y = LinearEquation.LSolver(L, MatrixFunctions.Multiply(-1d, rightSidePre));
+				double[,] y = LinearEquation.LSolver(L, MatrixFunctions.Multiply(-1d, gradient));
 
-				rightSide = LinearEquation.USolver(U, y);
-				double[,] beta_new_x = MatrixFunctions.Add(beta_new, rightSide);
+				step = LinearEquation.USolver(U, y);
+				double[,] beta_new_x = MatrixFunctions.Add(beta_new, step);
 
 				// Ratio of the actual to the predicted drop of the squared residual norm. A zero
 				// denominator gives NaN or infinity, and the step is then rejected.
-				double dV = (Math.Pow(MatrixFunctions.Norm(v2_o), 2) - Math.Pow(MatrixFunctions.Norm(f(beta_new_x)), 2)) / MatrixFunctions.Multiply(MatrixFunctions.Transpose(rightSide), MatrixFunctions.Subtract(MatrixFunctions.Multiply(lambda, MatrixFunctions.Multiply(MatrixFunctions.Diagonal(MatrixFunctions.Diagonal(normalMatrix)), rightSide)), rightSidePre))[0, 0];
+				double dV = (Math.Pow(MatrixFunctions.Norm(residuals), 2) - Math.Pow(MatrixFunctions.Norm(f(beta_new_x)), 2)) / MatrixFunctions.Multiply(MatrixFunctions.Transpose(step), MatrixFunctions.Subtract(MatrixFunctions.Multiply(lambda, MatrixFunctions.Multiply(MatrixFunctions.Diagonal(MatrixFunctions.Diagonal(normalMatrix)), step)), gradient))[0, 0];
 				if (!double.IsNaN(dV) && (dV > 0))
 				{
 					beta_new = beta_new_x;
-					V_Q2 = DV_Q2(beta_new);
-					v2_o = f(beta_new);
-					V_Q2_T = MatrixFunctions.Transpose(V_Q2);
-					normalMatrix = MatrixFunctions.Multiply(V_Q2_T, V_Q2);
-					rightSidePre = MatrixFunctions.Multiply(V_Q2_T, MatrixFunctions.Transpose(v2_o));
+					jacobian = computeJacobian(beta_new);
+					residuals = f(beta_new);
+					jacobianTransposed = MatrixFunctions.Transpose(jacobian);
+					normalMatrix = MatrixFunctions.Multiply(jacobianTransposed, jacobian);
+					gradient = MatrixFunctions.Multiply(jacobianTransposed, MatrixFunctions.Transpose(residuals));
 					// Accepted step: a ratio of 1 divides lambda by 3, a ratio of 0.5 leaves it
 					// unchanged, and a ratio near 0 can double it.
 					lambda = lambda * Math.Max(1 / 3.0, 1 - Math.Pow(2 * dV - 1, 3));
@@ -71,23 +71,23 @@ namespace Alrinor.Scanning.Mathematics
 				// Raising tol to at least the current gradient norm ends the loop at the next
 				// check. A step that is small relative to the parameters therefore also stops the
 				// fit.
-				if (MatrixFunctions.Norm(rightSide) < tol * MatrixFunctions.Norm(beta_new))
+				if (MatrixFunctions.Norm(step) < tol * MatrixFunctions.Norm(beta_new))
 				{
-					tol = tol + MatrixFunctions.Norm(rightSidePre);
+					tol = tol + MatrixFunctions.Norm(gradient);
 				}
 			}
 			int iterations = k - 1;
-			return new Tuple<double[,], int, double[,], double[,]>(beta_new, iterations, v2_o, V_Q2);
+			return new Tuple<double[,], int, double[,], double[,]>(beta_new, iterations, residuals, jacobian);
 		}
 
-		//	Method will calculate partial derivatives dV/dq2[1..n] for line three of [a,b]=SLN(..) with a=SLN(..) numerically
+		//	Method will calculate partial derivatives dV/dq[1..n] of f numerically
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private static double[,] SLN2vVQ2X(double[,] a, Func<double[,], double[,]> fXa_Q2, double h)
+		private static double[,] NumericalJacobian(double[,] a, Func<double[,], double[,]> f, double h)
 		{
 			// Central differences with step h: column j of V is (f(a+h e_j) - f(a-h e_j)) / 2h. V
 			// is m by n, and f runs 2n+1 times per call.
 			int n = MatrixFunctions.Size(a, 0);
-			int m = MatrixFunctions.Size(fXa_Q2(a), 1);
+			int m = MatrixFunctions.Size(f(a), 1);
 			double[,] V = MatrixFunctions.Zeros(m, n);
 
 			for (int column = 0; column < n; column++)
@@ -98,10 +98,10 @@ namespace Alrinor.Scanning.Mathematics
 				dxplus[column, 0] = dxplus[column, 0] + h;
 				dxminus[column, 0] = dxminus[column, 0] - h;
 
-				double[,] fa_Q2plus = fXa_Q2(dxplus);
-				double[,] fa_Q2minus = fXa_Q2(dxminus);
+				double[,] fPlus = f(dxplus);
+				double[,] fMinus = f(dxminus);
 
-				V = MatrixFunctions.Insert(V, 0, column, MatrixFunctions.Transpose(MatrixFunctions.Multiply(1 / (2 * h), MatrixFunctions.Subtract(fa_Q2plus, fa_Q2minus))));
+				V = MatrixFunctions.Insert(V, 0, column, MatrixFunctions.Transpose(MatrixFunctions.Multiply(1 / (2 * h), MatrixFunctions.Subtract(fPlus, fMinus))));
 			}
 
 			return V;
