@@ -63,13 +63,11 @@ namespace Alrinor.Scanning.Mathematics {
             int n = MatrixFunctions.Size(p_norm, 1);
 
             var ex_mea = MatrixFunctions.Subtract(p_meas, p_norm);
-            var r_mea = MatrixFunctions.NormMultiVector(ex_mea, 1);
 
-            var unitVectorX = p_norm;
             // Column norms are repeated down 3 rows, so each nominal column is divided by its own
             // length.
-            var unitVectorY = MatrixFunctions.RepeatMatrix(MatrixFunctions.NormMultiVector(p_norm, 1), 3, 1);
-            var unitVectors = MatrixFunctions.ByElement(unitVectorX, unitVectorY, (a, b) => a / b);
+            var nominalLengths = MatrixFunctions.RepeatMatrix(MatrixFunctions.NormMultiVector(p_norm, 1), 3, 1);
+            var unitVectors = MatrixFunctions.ByElement(p_norm, nominalLengths, (a, b) => a / b);
 
             // Builds (y, -x, 0) per column, which is horizontal and perpendicular to the radial
             // direction. A nominal point on the Z axis makes this zero, and eu becomes NaN.
@@ -89,12 +87,12 @@ namespace Alrinor.Scanning.Mathematics {
 
             // The radial distance of the measured point is the nominal length plus the radial
             // error ez.
-            var p_unit_scaled = MatrixFunctions.Add(MatrixFunctions.NormMultiVector(p_norm, 1), ez);
+            var measuredRange = MatrixFunctions.Add(MatrixFunctions.NormMultiVector(p_norm, 1), ez);
 
             // The angles are seen from the origin. For example, with |p|=10, ez=0 and ex=0.1,
             // theta = atan2(0.1, 10) ≈ 0.01 rad.
-            var theta = MatrixFunctions.ByElement(ex, p_unit_scaled, (a, b) => Math.Atan2(a, b));
-            var phi = MatrixFunctions.ByElement(ey, p_unit_scaled, (a, b) => Math.Atan2(a, b));
+            var theta = MatrixFunctions.ByElement(ex, measuredRange, (a, b) => Math.Atan2(a, b));
+            var phi = MatrixFunctions.ByElement(ey, measuredRange, (a, b) => Math.Atan2(a, b));
 
             var output_data_calc_polar = new Tuple<double[,], double[,]>(theta, phi);
             var output_data_calc_orthogonal = new Tuple<double[,], double[,], double[,]>(ex, ey, ez);
