@@ -232,19 +232,19 @@ namespace Alrinor.Scanning.Mathematics
 			totalOverlap.DeltaAzFrontOverlapping = Math.Max(totalOverlap.DeltaAzFront - totalOverlap.DeltaAzFrontNonOverlapping, 0);
 
 			//The lower bound is the minimum number of overlapping backscan lines 
-			totalOverlap.NumOfOverlappingFrontLines = scanWindowDeltaAz < Math.PI ? 0.0 : (double)(numOfFrontScanLines - 6) * (totalOverlap.DeltaAzFrontOverlapping / totalOverlap.DeltaAzFront) + (double)6.0;
-			totalOverlap.NumOfNonOverlappingFrontLines = (double)numOfFrontScanLines - totalOverlap.NumOfOverlappingFrontLines;
+			totalOverlap.NumOfOverlappingFrontLines = scanWindowDeltaAz < Math.PI ? 0.0 : (numOfFrontScanLines - 6) * (totalOverlap.DeltaAzFrontOverlapping / totalOverlap.DeltaAzFront) + 6.0;
+			totalOverlap.NumOfNonOverlappingFrontLines = numOfFrontScanLines - totalOverlap.NumOfOverlappingFrontLines;
 
 			//Calculation for back lines
 			totalOverlap.DeltaAzBackNonOverlapping = Math.Min(totalOverlap.DeltaAzBack, collisionFreeDeltaAngle);
 			totalOverlap.DeltaAzBackOverlapping = Math.Max(totalOverlap.DeltaAzBack - totalOverlap.DeltaAzBackNonOverlapping, 0);
 
 			//The lower bound is the minimum number of overlapping frontscan lines 
-			totalOverlap.NumOfOverlappingBackLines = scanWindowDeltaAz < Math.PI ? 0.0 : (double)(numOfBackScanLines - 6) * (totalOverlap.DeltaAzBackOverlapping / totalOverlap.DeltaAzBack) + 6.0;
+			totalOverlap.NumOfOverlappingBackLines = scanWindowDeltaAz < Math.PI ? 0.0 : (numOfBackScanLines - 6) * (totalOverlap.DeltaAzBackOverlapping / totalOverlap.DeltaAzBack) + 6.0;
 			// Non-overlapping counts are the remainders, so front and back each still sum to their
 			// own line count. A back angle within the collision-free angle has no overlapping
 			// angle, yet still gets 6 overlapping lines from the floor.
-			totalOverlap.NumOfNonOverlappingBackLines = (double)numOfBackScanLines - totalOverlap.NumOfOverlappingBackLines;
+			totalOverlap.NumOfNonOverlappingBackLines = numOfBackScanLines - totalOverlap.NumOfOverlappingBackLines;
 
 			return totalOverlap;
 		}
@@ -316,7 +316,7 @@ namespace Alrinor.Scanning.Mathematics
 
 			// The unsigned subtraction wraps if the last timestamp is earlier than the first, so
 			// the argument order matters.
-			double dtimestampDifference = (double)(lastPointTimeStampInSBTicks - firstPointTimeStampInSBTicks);
+			double dtimestampDifference = lastPointTimeStampInSBTicks - firstPointTimeStampInSBTicks;
 
 			// Interpolate timestamps for each point in line.
 			double dtimeOffset = (double)pointIndex / (numElevations - 1) * dtimestampDifference;
@@ -324,7 +324,7 @@ namespace Alrinor.Scanning.Mathematics
 			// Linear interpolation. pointIndex is not range checked, so indices outside 0 to
 			// numElevations-1 extrapolate. Example: first 1000, last 2000, 11 elevations and index
 			// 5 give 1500 device ticks, which is 240 DateTime ticks after 1970.
-			double dpointTimestamp = (double)firstPointTimeStampInSBTicks + dtimeOffset;
+			double dpointTimestamp = firstPointTimeStampInSBTicks + dtimeOffset;
 			var dtime1970 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 			return dtime1970.AddTicks((long)(dpointTimestamp * 0.16));
 		}

@@ -339,8 +339,7 @@ namespace Alrinor.Scanning.Mathematics
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static Matrix operator *(Matrix a, double b)
 		{
-			Func<double, double> multiply = x => x * b;
-			return a.ByElement(multiply);
+			return a.ByElement(x => x * b);
 		}
 	}
 }

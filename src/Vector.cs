@@ -58,9 +58,9 @@ namespace Alrinor.Scanning.Mathematics
             int numElements = values.Length;
             return new Vector(numElements)
             {
-                _values = Array.ConvertAll(values, ConvertFloatToDouble).ToArray(),
-                NumElements = (numElements),
-                ColumnVector = (false)
+                _values = Array.ConvertAll(values, ConvertFloatToDouble),
+                NumElements = numElements,
+                ColumnVector = false
             };
         }
 
@@ -70,9 +70,9 @@ namespace Alrinor.Scanning.Mathematics
             int numElements = values.Length;
             return new Vector(numElements)
             {
-                _values = Array.ConvertAll(values, ConvertIntToDouble).ToArray(),
-                NumElements = (numElements),
-                ColumnVector = (false)
+                _values = Array.ConvertAll(values, ConvertIntToDouble),
+                NumElements = numElements,
+                ColumnVector = false
             };
         }
 
