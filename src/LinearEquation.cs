@@ -17,9 +17,9 @@ namespace Alrinor.Scanning.Mathematics {
             double[,] matrixX = MatrixFunctions.Zeros(n, n);
             for (int k = 0; k < n; k++) {
                 // Column k of the identity, used as the right-hand side for both solvers.
-                double[,] tempMatrix = MatrixFunctions.Select(matrixI, int.MinValue, int.MaxValue, k, k);
-                matrixY = MatrixFunctions.Insert(matrixY, 0, k, LSolver(matrixL, tempMatrix));
-                matrixX = MatrixFunctions.Insert(matrixX, 0, k, USolver(matrixU, tempMatrix));
+                double[,] identityColumn = MatrixFunctions.Select(matrixI, int.MinValue, int.MaxValue, k, k);
+                matrixY = MatrixFunctions.Insert(matrixY, 0, k, LSolver(matrixL, identityColumn));
+                matrixX = MatrixFunctions.Insert(matrixX, 0, k, USolver(matrixU, identityColumn));
             }
 
             return MatrixFunctions.Multiply(matrixX, matrixY);
@@ -66,13 +66,13 @@ namespace Alrinor.Scanning.Mathematics {
             for (int k = 0; k < (n - 1); k++) {
                 // Row being solved, running from n-2 down to 0. For n = 3, k = 0 gives row 1 and k
                 // = 1 gives row 0.
-                int itemp = n - 2 - k;
-                // Entries to the left of itemp+1 are still zero, so the row sum covers only the
+                int row = n - 2 - k;
+                // Entries to the left of row+1 are still zero, so the row sum covers only the
                 // unknowns already solved.
                 for (int i = n - 1 - k; i < n; i++) {
-                    temp[0, i] = matrixA[itemp, i] * vectorX[0, i];
+                    temp[0, i] = matrixA[row, i] * vectorX[0, i];
                 }
-                vectorX[0, itemp] = (vectorB[0, itemp] - MatrixFunctions.Sum(temp, 1d)[0,0]) / matrixA[itemp, itemp];
+                vectorX[0, row] = (vectorB[0, row] - MatrixFunctions.Sum(temp, 1d)[0,0]) / matrixA[row, row];
             }
 
             if (!transposed) {

@@ -193,23 +193,23 @@ namespace Alrinor.Scanning.Mathematics
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string ToString()
 		{
-			var straus = new StringBuilder();
-			straus.Append("[");
+			var sb = new StringBuilder();
+			sb.Append("[");
 			for (var row = 0; row < NumRows; row++)
 			{
-				straus.Append("[");
+				sb.Append("[");
 				for (var column = 0; column < NumColumns; column++)
 				{
 					if (column != 0)
-						straus.Append(",");
+						sb.Append(",");
 					// Invariant culture keeps the decimal point a dot, so commas only separate
 					// values, as Parse expects.
-					straus.AppendFormat(CultureInfo.InvariantCulture, "{0}", _values[row*NumColumns + column]);
+					sb.AppendFormat(CultureInfo.InvariantCulture, "{0}", _values[row*NumColumns + column]);
 				}
-				straus.Append("]");
+				sb.Append("]");
 			}
-			straus.Append("]");
-			return straus.ToString();
+			sb.Append("]");
+			return sb.ToString();
 		}
 
 		[DataMember]

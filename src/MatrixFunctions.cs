@@ -446,7 +446,7 @@ namespace Alrinor.Scanning.Mathematics
             var res = Tuple.Create(new double[1, resLength], new double[1, resLength]);
 
             // join all rows and columns into one sequence
-            var sortedSequence = vector.Cast<double>().Select((a, b) => new KeyValuePair<int, double>(b, a)).OrderBy(a => a.Value);
+            var sortedSequence = vector.Cast<double>().Select((value, index) => new KeyValuePair<int, double>(index, value)).OrderBy(a => a.Value);
 
             int i = 0;
             foreach(var value in sortedSequence)
@@ -780,17 +780,17 @@ namespace Alrinor.Scanning.Mathematics
             // as many columns.
             var n = Size(matrixLeft, 1);
 
-            var nn = new double[3, n];
+            var result = new double[3, n];
 
             for(int i = 0; i < n; i++)
             {
                 // For each column i: (a1 b2 - a2 b1, a2 b0 - a0 b2, a0 b1 - a1 b0), so x cross y
                 // gives z.
-                nn[0, i] = matrixLeft[1, i] * matrixRight[2, i] - matrixLeft[2, i] * matrixRight[1, i];
-                nn[1, i] = matrixLeft[2, i] * matrixRight[0, i] - matrixLeft[0, i] * matrixRight[2, i];
-                nn[2, i] = matrixLeft[0, i] * matrixRight[1, i] - matrixLeft[1, i] * matrixRight[0, i];
+                result[0, i] = matrixLeft[1, i] * matrixRight[2, i] - matrixLeft[2, i] * matrixRight[1, i];
+                result[1, i] = matrixLeft[2, i] * matrixRight[0, i] - matrixLeft[0, i] * matrixRight[2, i];
+                result[2, i] = matrixLeft[0, i] * matrixRight[1, i] - matrixLeft[1, i] * matrixRight[0, i];
             }
-            return nn;
+            return result;
         }
 
         /// <summary>

@@ -111,21 +111,21 @@ namespace Alrinor.Scanning.Mathematics
             // If nothing matches, indexing matchCollection[0] throws ArgumentOutOfRangeException.
             // An empty "[]" does not match either.
             var matchCollection = rgx.Matches(values);
-            var captureCollection1 = matchCollection[0].Groups[1].Captures;
-            var captureCollection2 = matchCollection[0].Groups[2].Captures;
+            var commaSeparatedValues = matchCollection[0].Groups[1].Captures;
+            var lastValue = matchCollection[0].Groups[2].Captures;
 
-            var vector = new Vector(captureCollection1.Count + captureCollection2.Count);
+            var vector = new Vector(commaSeparatedValues.Count + lastValue.Count);
             // The loop uses 1-based indices, as the indexer does. The last element comes from
             // group 2 and the others come from group 1 in order.
             for (int i = 1; i <= vector.NumElements; i++)
             {
                 if (i != vector.NumElements) {
-                    string valueAsString = captureCollection1[i - 1].ToString();
+                    string valueAsString = commaSeparatedValues[i - 1].ToString();
                     // InvariantCulture makes "." the decimal separator whatever the thread
                     // culture, matching ToString.
                     vector[i] = double.Parse(valueAsString, CultureInfo.InvariantCulture);
                 } else {
-                    string valueAsString = captureCollection2[0].ToString();
+                    string valueAsString = lastValue[0].ToString();
                     vector[i] = double.Parse(valueAsString, CultureInfo.InvariantCulture);
                 }
             }
