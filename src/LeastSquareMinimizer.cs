@@ -36,7 +36,8 @@ namespace Alrinor.Scanning.Mathematics
 			{
 				k = k + 1;
 				// The damping term grows with lambda, shortening the step.
-				double[,] leftSide = MatrixFunctions.Add(normalMatrix, MatrixFunctions.Multiply(lambda, MatrixFunctions.Diagonal(MatrixFunctions.Diagonal(normalMatrix))));
+				double[,] normalDiagonal = MatrixFunctions.Diagonal(MatrixFunctions.Diagonal(normalMatrix));
+				double[,] leftSide = MatrixFunctions.Add(normalMatrix, MatrixFunctions.Multiply(lambda, normalDiagonal));
 				var LUFaktors = LinearEquation.LUDecomposition(leftSide);
 				var L = LUFaktors.Item1;
 				var U = LUFaktors.Item2;
@@ -47,7 +48,7 @@ namespace Alrinor.Scanning.Mathematics
 
 				// Ratio of the actual to the predicted drop of the squared residual norm. A zero
 				// denominator gives NaN or infinity, and the step is then rejected.
-				double dV = (Math.Pow(MatrixFunctions.Norm(residuals), 2) - Math.Pow(MatrixFunctions.Norm(f(beta_new_x)), 2)) / MatrixFunctions.Multiply(MatrixFunctions.Transpose(step), MatrixFunctions.Subtract(MatrixFunctions.Multiply(lambda, MatrixFunctions.Multiply(MatrixFunctions.Diagonal(MatrixFunctions.Diagonal(normalMatrix)), step)), gradient))[0, 0];
+				double dV = (Math.Pow(MatrixFunctions.Norm(residuals), 2) - Math.Pow(MatrixFunctions.Norm(f(beta_new_x)), 2)) / MatrixFunctions.Multiply(MatrixFunctions.Transpose(step), MatrixFunctions.Subtract(MatrixFunctions.Multiply(lambda, MatrixFunctions.Multiply(normalDiagonal, step)), gradient))[0, 0];
 				if (!double.IsNaN(dV) && (dV > 0))
 				{
 					beta_new = beta_new_x;
